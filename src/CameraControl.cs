@@ -7,6 +7,8 @@ public class CameraControl : MonoBehaviour
     private BoxCollider2D m_Bounds;
     [SerializeField]
     private float m_Offset = 10;
+    [SerializeField]
+    private GameObject m_ReverseEffect;
 
     private Camera m_Camera;
 
@@ -44,6 +46,6 @@ public class CameraControl : MonoBehaviour
 
     public void SetReverseMode(bool value)
     {
-        
+        m_ReverseEffect.SetActive(value);
     }
 }

@@ -550,10 +550,9 @@ namespace GartaLio.Audio
 
         public static AudioMixerGroup GetCustomGroup( int aIndex )
         {
-            // Index 0 returns null just like an out-of-range index, which leaves the source with
-            // no mixer group.
+            // An out-of-range index returns null, which leaves the source with no mixer group.
             if( Inst._customGroups.Length > aIndex )
-                if( aIndex > 0 )
+                if( aIndex >= 0 )
                     return Inst._customGroups[ aIndex ];
             return null;
         }

@@ -1,0 +1,11 @@
+using System;
+
+namespace GartaLio
+{
+    [Serializable]
+    public struct RangedFloat
+    {
+        public float minValue;
+        public float maxValue;
+    }
+}
