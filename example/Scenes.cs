@@ -91,7 +91,7 @@ public static class Scenes
         Enemy<CrossingEnemyController>("Crossing", 8, 2, 0.5f);
         Enemy<HidraEnemyController>("Hidra", 13, 2, 0.5f);
         GameObject swarm = new GameObject("Swarm", typeof(SwarmEnemyPrefabController));
-        swarm.GetComponent<SwarmEnemyPrefabController>().CrossingFrames = 300;
+        swarm.GetComponent<SwarmEnemyPrefabController>().CrossingFrames = 240;
         SpriteMask mask = Obj("SwarmMask", 18, 2.5f, typeof(SpriteMask)).GetComponent<SpriteMask>();
         mask.bounds = new Bounds(mask.transform.position, new Vector3(4, 1, 0));
         mask.transform.SetParent(swarm.transform);
