@@ -227,10 +227,9 @@ public class JobTests : EngineTest
         Engine.Load("Level1");
         Engine.Frame();
         AssertNear(new Vector3(-4 + 5 * 1920 / 1080f, 0, -10), CameraControl.Inst.transform.position);
-        Engine.Run(200);
-        Vector3 player = Player.transform.position;
-        AssertNear(new Vector3(player.x + (-4 + 5 * 1920 / 1080f - player.x > 0 ? -4 + 5 * 1920 / 1080f - player.x : 0), player.y, -10), CameraControl.Inst.transform.position);
-        Engine.Run(220);
+        Engine.Run(320);
+        Assert.Equal(Player.transform.position.x, CameraControl.Inst.transform.position.x, 3);
+        Engine.Run(100);
         AssertNear(new Vector3(20 - 5 * 1920 / 1080f, -1, -10), CameraControl.Inst.transform.position);
     }
 
@@ -260,6 +259,7 @@ public class JobTests : EngineTest
         Engine.Run(8);
         Assert.False(first.isPlaying);
         Assert.Contains(first, Get<System.Collections.Generic.List<AudioSource>>(AudioManager.Inst, "_fxAvailable"));
+        Assert.Same(clip, AudioManager.PlayRandomFX(new[] { clip }).clip);
 
         AudioMixerGroup voices = new AudioMixerGroup();
         AudioManager.Inst.SetCustomList(new[] { "none", "voiceVol" }, new[] { new AudioMixerGroup(), voices });
@@ -289,11 +289,14 @@ public class JobTests : EngineTest
         Assert.Equal("Music2", Playing().Single().clip.name);
 
         Engine.Click("FX0");
-        AudioSource shot = Playing().Single(s => s.clip.name.StartsWith("Shot"));
-        Assert.InRange(shot.volume, 0.5f, 1f);
-        Assert.InRange(shot.pitch, 0.8f, 1.2f);
+        Engine.Click("FX0");
+        AudioSource[] shots = Playing().Where(s => s.clip.name.StartsWith("Shot")).ToArray();
+        Assert.All(shots, s => Assert.InRange(s.volume, 0.5f, 1f));
+        Assert.All(shots, s => Assert.InRange(s.pitch, 0.8f, 1.2f));
+        Assert.NotEqual(shots[0].volume, shots[1].volume);
+        Assert.NotEqual(shots[0].pitch, shots[1].pitch);
         Engine.Click("FX5");
-        Assert.Equal(2, Playing().Length);
+        Assert.Equal(3, Playing().Length);
     }
 
     [Fact]

@@ -36,6 +36,9 @@ public class RuleTests : EngineTest
         int opened = 0;
         Get<UnityEvent>(Object.FindObjectOfType<CDoor>(), "m_OnDoorOpen").AddListener(() => opened++);
         Assert.Same(Find<CNode>("DeadEnd"), junction.GetFirst().node);
+        junction.GetConnection(1).condition = CNode.Condition.ConditionalObject;
+        junction.GetConnection(1).target = junction.GetConnection(0).target;
+        Assert.Same(Find<CNode>("DeadEnd"), junction.GetFirst().node);
         Assert.Null(goal.GetFirst());
 
         Player.GetKey(1);
