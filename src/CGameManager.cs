@@ -210,9 +210,9 @@ public class CGameManager : MonoBehaviour
         // Restores normal speed before leaving so the menu is not frozen.
         Time.timeScale = 1;
 
-        // Unlocked level becomes the one just played; currentLevel is one-based as set by the
-        // menu.
-        CSaveGame.Inst.level = CSaveGame.Inst.currentLevel;
+        // Unlocked level becomes the one just played unless a later one is already unlocked;
+        // currentLevel is one-based as set by the menu.
+        CSaveGame.Inst.level = Mathf.Max(CSaveGame.Inst.level, CSaveGame.Inst.currentLevel);
         CSaveGame.Save();
         // Build index 0 is loaded as the menu.
         SceneManager.LoadSceneAsync(0);

@@ -112,13 +112,12 @@ public class CInputManager : MonoBehaviour
         {
             Debug.Log( "Rechecking joysticks" );
 
-            // Listeners are told before the joystick array is rebuilt, so they still see the old
-            // state.
-            if( _joysticksChangeCallback != null )
-                _joysticksChangeCallback();
-
             _joystickNames = jNames;
             CheckJoysticks();
+
+            // Listeners are told after the joystick array is rebuilt, so they see the new state.
+            if( _joysticksChangeCallback != null )
+                _joysticksChangeCallback();
         }
     }
 

@@ -228,7 +228,7 @@ public class CPlayer : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
         EnemyController tEnemy = collision.GetComponent<EnemyController>();
-        if(tEnemy != null)
+        if(tEnemy != null && m_State != State.Dead)
         {
             Kill();
         }

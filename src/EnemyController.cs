@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -62,7 +63,7 @@ public class EnemyController : MonoBehaviour
                         break;
                     case "float":
                         float tempFloat;
-                        float.TryParse(scriptValue, out tempFloat);
+                        float.TryParse(scriptValue, NumberStyles.Float, CultureInfo.InvariantCulture, out tempFloat);
                         animator.SetFloat(propertyName, tempFloat);
                         break;
                 }

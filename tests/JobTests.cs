@@ -200,6 +200,13 @@ public class JobTests : EngineTest
         Assert.Equal(1, Time.timeScale);
         CSaveGame.Load();
         Assert.Equal(1, CSaveGame.Inst.level);
+
+        CSaveGame.Inst.level = 2;
+        Engine.Load("Level1");
+        CGameManager.Inst.Win();
+        Engine.Run(250);
+        CSaveGame.Load();
+        Assert.Equal(2, CSaveGame.Inst.level);
     }
 
     [Fact]
@@ -250,9 +257,11 @@ public class JobTests : EngineTest
     [Fact]
     public void AudioManagerPlaysPooledFXCustomGroupsAndSetsVolumes()
     {
+        AudioClip clip = AudioClip.Create("Blip", 4410, 1, 44100, false);
+        Engine.Load("Level1");
+        Assert.True(AudioManager.PlayFX(clip).isPlaying);
         Engine.Load("AudioTest");
         Engine.Frame();
-        AudioClip clip = AudioClip.Create("Blip", 4410, 1, 44100, false);
         AudioSource first = AudioManager.PlayFX(clip, new Vector3(1, 2, 0));
         Assert.True(first.isPlaying);
         AssertNear(new Vector3(1, 2, 0), first.transform.position);
@@ -273,6 +282,8 @@ public class JobTests : EngineTest
         AudioManager.Inst.audioMixer.GetFloat("fxVol", out db);
         Assert.Equal(-6.02f, db, 2);
         Assert.Equal(0.25f, AudioManager.GetMasterVol());
+        Engine.Run(8);
+        Assert.All(new[] { AudioManager.PlayFX(clip), AudioManager.PlayFX(clip) }, s => Assert.Same(AudioManager.Inst.fxGroup, s.outputAudioMixerGroup));
     }
 
     [Fact]
@@ -314,12 +325,11 @@ public class JobTests : EngineTest
         Assert.Equal("XboxMap", input.GetJoystickMap("my xbox pad").name);
         Assert.Equal("B", input.GetDefaultSprite(CJoystick.Axis.B).name);
 
-        int changes = 0;
-        input.SetJoystickChangeCallback(() => changes++);
+        System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
+        input.SetJoystickChangeCallback(() => seen.Add(input.GetJoystick(0).GetMap().name));
         Engine.JoystickNames = new[] { "Generic Pad" };
         Engine.Frame();
-        Assert.Equal(1, changes);
-        Assert.Equal("DefaultMap", input.GetJoystick(0).GetMap().name);
+        Assert.Equal(new[] { "DefaultMap" }, seen);
         Assert.Null(input.GetJoystick(1));
 
         StringWriter log = new StringWriter();

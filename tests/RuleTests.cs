@@ -145,7 +145,9 @@ public class RuleTests : EngineTest
     {
         Animator animator = null;
         Engine.Build(() => animator = new GameObject("Scripted", typeof(ScriptedEnemy), typeof(Animator)).GetComponent<Animator>());
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         Engine.Frame();
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Assert.Equal(2.5f, animator.GetFloat("speed"));
         Engine.Frame();
         Assert.Equal(0, animator.GetInteger("count"));

@@ -98,6 +98,7 @@ namespace UnityEngine
     {
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Clamp01(float value) { return Math.Clamp(value, 0f, 1f); }
         public static float Log10(float f) { return (float)Math.Log10(f); }

@@ -27,7 +27,7 @@ namespace GartaLio.Audio
 
         [HeaderAttribute( "Sources" )]
         [TooltipAttribute( "It won't create more sources than this")]
-        public int maxTotalSources;
+        public int maxTotalSources = 10;
         [TooltipAttribute("Everytime sources are preloaded, it preloads this amount (Can't be greater than max total sources)")]
         public int preloadAmount = 10;
         [TooltipAttribute("If true, will preload new sources when there are none available. Otherwise it will stop the source with the lowest priority and use that one")]
@@ -130,9 +130,10 @@ namespace GartaLio.Audio
             }
 
             Inst = this;
+            Init();
         }
 
-        private void Start()
+        private void Init()
         {
             // Idle pooled sources are parented under this child so they stay grouped apart from
             // sources in use.
@@ -146,8 +147,6 @@ namespace GartaLio.Audio
             
             fxSourceCount = 0;
             
-            // Pools and music sources only exist after Start, so calling the static play methods
-            // before then finds null lists.
             PreloadFX( preloadAmount );
 
             _musicSource = CreateSource( "Music", _musicGroup );
@@ -262,6 +261,7 @@ namespace GartaLio.Audio
         private void SetPlaying( ref AudioSource aSource )
         {
             _fxPlaying.Add( aSource );
+            aSource.outputAudioMixerGroup = _fxGroup;
             aSource.priority = DEFAULT_PRIORITY;
             aSource.volume = 1f;
             aSource.pitch = 1f;
