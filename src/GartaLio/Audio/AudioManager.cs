@@ -255,10 +255,9 @@ namespace GartaLio.Audio
         }
 
         /// <summary>
-        /// ref is not needed since only the source's members change; it resets values a previous
-        /// effect may have left set.
+        /// Resets values a previous effect may have left set.
         /// </summary>
-        private void SetPlaying( ref AudioSource aSource )
+        private void SetPlaying( AudioSource aSource )
         {
             _fxPlaying.Add( aSource );
             aSource.outputAudioMixerGroup = _fxGroup;
@@ -275,7 +274,7 @@ namespace GartaLio.Audio
             source.transform.parent = _availableRoot;
         }
 
-        private void SetPlayingCustom( ref AudioSource aSource )
+        private void SetPlayingCustom( AudioSource aSource )
         {
             _customPlaying.Add( aSource );
             aSource.priority = DEFAULT_PRIORITY;
@@ -343,7 +342,7 @@ namespace GartaLio.Audio
                     return GetFXWithLowestPriority();
             }
 
-            SetPlaying( ref source );
+            SetPlaying( source );
 
             return source;
         }
@@ -369,7 +368,7 @@ namespace GartaLio.Audio
             }
 
             // Custom sources go into the fx playing list through SetPlaying, not SetPlayingCustom.
-            SetPlaying( ref source );
+            SetPlaying( source );
 
             return source;
         }
@@ -409,7 +408,7 @@ namespace GartaLio.Audio
             }
         }
         //Static Methods
-        public static AudioSource PlayFX( AudioClip aClip, bool aLoop = false, int aPriority = 128 )
+        public static AudioSource PlayFX( AudioClip aClip, bool aLoop = false, int aPriority = DEFAULT_PRIORITY )
         {
             AudioSource source = Inst.GetFXSource();
             source.clip = aClip;
@@ -420,23 +419,23 @@ namespace GartaLio.Audio
             return source;
         }
 
-        public static AudioSource PlayFX( AudioClip aClip, Vector3 aPos, bool aLoop = false, int aPriority = 128 )
+        public static AudioSource PlayFX( AudioClip aClip, Vector3 aPos, bool aLoop = false, int aPriority = DEFAULT_PRIORITY )
         {
             AudioSource source = PlayFX( aClip, aLoop, aPriority );
             source.transform.position = aPos;
             return source;
         }
 
-        public static AudioSource PlayRandomFX( IList<AudioClip> aClip, bool aLoop = false, int aPriority = 128 )
+        public static AudioSource PlayRandomFX( IList<AudioClip> aClips, bool aLoop = false, int aPriority = DEFAULT_PRIORITY )
         {
             // Random.Range with int arguments excludes the upper bound, so every clip index can be
             // picked; an empty list throws.
-            return PlayFX( aClip[ Random.Range( 0, aClip.Count ) ], aLoop, aPriority );
+            return PlayFX( aClips[ Random.Range( 0, aClips.Count ) ], aLoop, aPriority );
         }
 
-        public static AudioSource PlayRandomFX( IList<AudioClip> aClip, Vector3 aPos, bool aLoop = false, int aPriority = 128 )
+        public static AudioSource PlayRandomFX( IList<AudioClip> aClips, Vector3 aPos, bool aLoop = false, int aPriority = DEFAULT_PRIORITY )
         {
-            AudioSource source = PlayRandomFX( aClip, aLoop, aPriority );
+            AudioSource source = PlayRandomFX( aClips, aLoop, aPriority );
             source.transform.position = aPos;
             return source;
         }
@@ -504,7 +503,7 @@ namespace GartaLio.Audio
             }
         }
         //CustomPlay
-        public static AudioSource PlayCustom( AudioClip aClip, int aCustomGroup, bool aLoop = false, int aPriority = 128 )
+        public static AudioSource PlayCustom( AudioClip aClip, int aCustomGroup, bool aLoop = false, int aPriority = DEFAULT_PRIORITY )
         {
             // Draws from the fx pool and overrides the output group for this one play.
             AudioSource source = Inst.GetFXSource();
