@@ -93,10 +93,10 @@ public class CNode : MonoBehaviour
         return m_Connections[m_Connections.Length - 1];
     }
 
-    bool ConditionMet(Connection aCondition)
+    bool ConditionMet(Connection aConnection)
     {
-        if (aCondition.condition == Condition.ConditionalObject)
-            return aCondition.target.GetComponent<ConditionalObject>().ConditionMet();
+        if (aConnection.condition == Condition.ConditionalObject)
+            return aConnection.target.GetComponent<ConditionalObject>().ConditionMet();
         else
             return true;
     }
@@ -137,15 +137,15 @@ public class CNode : MonoBehaviour
             float distance = GetDistance(aConnection.node);
             // Sample count scales with curve length, e.g. length 2.5 at 4 steps per unit gives 10
             // points; a very short curve can round to 0.
-            int nodes = Mathf.RoundToInt(CGameManager.Inst.nodeStepsPerUnit * distance);
-            aConnection.positions = new Point[nodes];
+            int points = Mathf.RoundToInt(CGameManager.Inst.nodeStepsPerUnit * distance);
+            aConnection.positions = new Point[points];
             Vector3 tLast = transform.position;
             float distanceTraveled = 0;
             for (int i = 0; i < aConnection.positions.Length; i++)
             {
                 // Samples at t = 1/n … 1, so the first segment starts at this node and the last
                 // ends at the next node.
-                Vector3 tNext = CBezier.GetPoint(transform.position, transform.TransformPoint(aConnection.directionForward), aConnection.node.transform.TransformPoint(aConnection.directionBack), aConnection.node.transform.position, (i + 1f) / (nodes));
+                Vector3 tNext = CBezier.GetPoint(transform.position, transform.TransformPoint(aConnection.directionForward), aConnection.node.transform.TransformPoint(aConnection.directionBack), aConnection.node.transform.position, (i + 1f) / points);
                 aConnection.positions[i] = new Point();
                 distanceTraveled = aConnection.positions[i].SetPoint(tLast, tNext, distanceTraveled);
                 tLast = tNext;
@@ -243,9 +243,9 @@ public class CNode : MonoBehaviour
         return 0;
     }
 
-    public float GetDistance(int aNode)
+    public float GetDistance(int aIndex)
     {
-        Connection aConnection = m_Connections[aNode];
+        Connection aConnection = m_Connections[aIndex];
         return CBezier.Length(transform.position, transform.TransformPoint(aConnection.directionForward), aConnection.node.transform.TransformPoint(aConnection.directionBack), aConnection.node.transform.position);
     }
 
@@ -269,22 +269,22 @@ public class CNode : MonoBehaviour
         return Vector3.zero;
     }
 
-    public Vector3 GetVelocity(int aNode, float t)
+    public Vector3 GetVelocity(int aIndex, float t)
     {
         // Out-of-range indices give Vector3.zero rather than throwing.
-        if (aNode >= 0 && aNode < NextLength())
+        if (aIndex >= 0 && aIndex < NextLength())
         {
-            Connection aConnection = m_Connections[aNode];
+            Connection aConnection = m_Connections[aIndex];
             return CBezier.GetFirstDerivative(transform.position, transform.TransformPoint(aConnection.directionForward), aConnection.node.transform.TransformPoint(aConnection.directionBack), aConnection.node.transform.position, t).normalized;
         }
         return Vector3.zero;
     }
 
-    public Vector3 GetPosition(int aNode, float t)
+    public Vector3 GetPosition(int aIndex, float t)
     {
-        if (aNode >= 0 && aNode < NextLength())
+        if (aIndex >= 0 && aIndex < NextLength())
         {
-            Connection aConnection = m_Connections[aNode];
+            Connection aConnection = m_Connections[aIndex];
             return GetPosition(aConnection, t);
         }
         return Vector3.zero;

@@ -29,7 +29,7 @@ public class CPlayer : MonoBehaviour
     private AudioSource m_RailSound;
 
     private CNode m_CurrentNode;
-    private CNode.Connection m_NextNode;
+    private CNode.Connection m_NextConnection;
 
     private float m_Distance;
 
@@ -80,34 +80,34 @@ public class CPlayer : MonoBehaviour
 
             CNode tLast = m_CurrentNode;
             m_CurrentNode = m_CurrentNode.previous;
-            m_NextNode = m_CurrentNode.GetConnection(tLast);
+            m_NextConnection = m_CurrentNode.GetConnection(tLast);
         }
         else
         {
-            CNode.Connection tNextNode = null;
+            CNode.Connection tNextConnection = null;
             if (aNode != null)
             {
-                tNextNode = aNode.GetFirst();
+                tNextConnection = aNode.GetFirst();
             }
             // A dead end or connection with no target node stops the player in place.
-            if (tNextNode == null || tNextNode.node == null)
+            if (tNextConnection == null || tNextConnection.node == null)
             {
                 SetState(State.Stopped);
                 return false;
             }
             m_CurrentNode = aNode;
-            m_NextNode = tNextNode;
+            m_NextConnection = tNextConnection;
         }
         // Curve length, used to turn units into a 0..1 fraction.
-        m_Distance = m_CurrentNode.GetDistance(m_NextNode.node);
+        m_Distance = m_CurrentNode.GetDistance(m_NextConnection.node);
 
         return true;
     }
 
     void Locate(float aPosition)
     {
-        transform.position = m_CurrentNode.GetPosition(m_NextNode, aPosition);
-        Vector3 tVelocity = m_CurrentNode.GetVelocity(m_NextNode.node, aPosition);
+        transform.position = m_CurrentNode.GetPosition(m_NextConnection, aPosition);
+        Vector3 tVelocity = m_CurrentNode.GetVelocity(m_NextConnection.node, aPosition);
         m_Animator.SetFloat("velocityx", tVelocity.x);
         m_Animator.SetFloat("velocityy", tVelocity.y);
     }
@@ -157,7 +157,7 @@ public class CPlayer : MonoBehaviour
 
             if (m_NodePosition >= m_Distance)
             {
-                if (!SetNode(m_NextNode.node))
+                if (!SetNode(m_NextConnection.node))
                     return;
                 m_NodePosition = 0;
             }
