@@ -176,8 +176,7 @@ public class CGameManager : MonoBehaviour
         }
 
         // Reloads the same scene; timeScale is left where the fade ended.
-        var tOper = SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().buildIndex);
-
+        SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().buildIndex);
     }
 
     void OnGUI()

@@ -71,8 +71,7 @@ public class CInputManager : MonoBehaviour
             CJoystick.Axis input = axis[i];
             // The array is indexed by the enum's integer value, so the values must run from 0
             // without gaps.
-            int x = (int)input;
-            _defaultAxisSprites[ x ] = CJoystickMap.GetValue( _inputConfig.defaultAxisSprites, input ); 
+            _defaultAxisSprites[ (int)input ] = CJoystickMap.GetValue( _inputConfig.defaultAxisSprites, input ); 
         }
 
         _unityUpdate = true;

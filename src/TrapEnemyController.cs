@@ -94,7 +94,7 @@ public class TrapEnemyController : EnemyController
                 while (true)
                 {
                     yield return new EnemyCommand
-                    { }; ;
+                    { };
                 }
             }
         }

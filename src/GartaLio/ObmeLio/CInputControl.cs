@@ -1,4 +1,3 @@
-using GartaLio.ObmeLio;
 using UnityEngine;
 
 namespace GartaLio.ObmeLio
